@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Text;
 using System.Threading;
@@ -83,6 +84,7 @@ public static class Host {
 		}
 		Console.OutputEncoding = Encoding.UTF8;
 		Console.InputEncoding = Encoding.UTF8;
+		CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		realTime = true;
 		Scenes.Register();
 		Engine.Load("Loading");

@@ -64,7 +64,7 @@ public static class Scenes {
 
 		var title = Make("title", main.startScreen, typeof(RectTransform), typeof(Text));
 		title.GetComponent<Text>().text = "Shoot by keys!";
-		title.AddComponent<LocalizeText>().text_ru = "Стреляй NEWLINEклавишами!";
+		title.AddComponent<LocalizeText>().text_ru = "СтреляйNEWLINEклавишами!";
 		var logo = Make("logo", main.startScreen, typeof(RectTransform), typeof(Image));
 		logo.GetComponent<Image>().sprite = Blank("logo");
 		logo.AddComponent<LocalizeImage>().ruSprite = Blank("logo_ru");

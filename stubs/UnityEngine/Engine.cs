@@ -138,6 +138,7 @@ namespace UnityEngine {
 				Trigger(a, b);
 				Trigger(b, a);
 			}
+			touching.RemoveWhere(p => !p.Item1.live || !p.Item2.live);
 		}
 
 		static void Trigger(Collider2D self, Collider2D other) {
