@@ -69,7 +69,7 @@ public class RoundTests {
 
 		var main = MainController.GetInstance();
 		Game.Until(() => main.shareMenu.activeSelf);
-		Assert.False(Life(1).activeSelf);
+		Assert.True(main.gameMenu.activeSelf && !Life(1).activeSelf);
 		var time = m.timeText.text;
 		var falling = m.keysTop.ToList();
 		var places = falling.Select(k => k.transform.position.y).ToList();
