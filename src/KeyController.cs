@@ -9,6 +9,7 @@ public class KeyController : MonoBehaviour {
     public float flashAnimTime = 0.2f;
     public int flashAnimCount = 5;
     int flashAnimCurrentCount = 0;
+    Coroutine flash;
 
     int maxHealth = 1;
     int currentHealth = 0;
@@ -44,8 +45,10 @@ public class KeyController : MonoBehaviour {
                 || coll.gameObject.GetComponentInChildren<TextMesh>().text.Contains(this.gameObject.GetComponent<TextMesh>().text)) {
                 Manager.GetInstance().AddExplosion(coll.gameObject, this.gameObject, true, this.gameObject.GetComponent<TextMesh>().text);
             } else {
-                //flash
-                StartCoroutine(FlashAnim());
+                //flash, restarted from its first step when the key is hit again
+                if (flash != null) StopCoroutine(flash);
+                flashAnimCurrentCount = 0;
+                flash = StartCoroutine(FlashAnim());
             }
 
         }

@@ -12,9 +12,9 @@ public class SFun {
 	}
 
 	public static Texture2D textureFromSprite(Sprite sprite) {
-		// Sprites narrower than their texture are copied into a new texture holding only their
-		// pixels; otherwise the shared texture itself is returned.
-		if (sprite.rect.width != sprite.texture.width) {
+		// Sprites narrower or lower than their texture are copied into a new texture holding only
+		// their pixels; otherwise the shared texture itself is returned.
+		if (sprite.rect.width != sprite.texture.width || sprite.rect.height != sprite.texture.height) {
 			Texture2D newText = new Texture2D((int)sprite.rect.width, (int)sprite.rect.height);
 			Color[] newColors = sprite.texture.GetPixels((int)sprite.textureRect.x, 
 				(int)sprite.textureRect.y, 
@@ -80,5 +80,6 @@ public static bool checkRenvanexAdShow() {
 		} else {
 			action (true);
 		}
+		www.Dispose();
 	}
 }

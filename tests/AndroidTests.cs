@@ -16,7 +16,7 @@ public class AndroidTests {
 		var m = Game.Start();
 		m.score = 7;
 		Host.Line("share");
-		Assert.Equal(("android.intent.action.SEND", "image/*"), (AndroidJavaObject.lastStarted.action, AndroidJavaObject.lastStarted.type));
+		Assert.Equal(("android.intent.action.SEND", "text/plain"), (AndroidJavaObject.lastStarted.action, AndroidJavaObject.lastStarted.type));
 		Assert.Equal(LanguageController.GetString("share") + 7, Extra("android.intent.extra.TEXT"));
 
 		AndroidJavaObject.lastStarted = null;

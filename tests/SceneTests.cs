@@ -59,6 +59,8 @@ public class SFunTests {
 		texture.SetPixels(Enumerable.Range(0, 8).Select(i => new Color(i / 10f, 0, 0)).ToArray());
 		var part = SFun.textureFromSprite(Sprite.Create(texture, new Rect(2, 0, 2, 2), new Vector2(0, 0)));
 		Assert.Equal(new[] { 0.2f, 0.3f, 0.6f, 0.7f }, part.GetPixels(0, 0, 2, 2).Select(c => c.r));
+		var row = SFun.textureFromSprite(Sprite.Create(texture, new Rect(0, 1, 4, 1), new Vector2(0, 0)));
+		Assert.Equal(new[] { 0.4f, 0.5f, 0.6f, 0.7f }, row.GetPixels(0, 0, 4, 1).Select(c => c.r));
 		Assert.Same(texture, SFun.textureFromSprite(Sprite.Create(texture, new Rect(0, 0, 4, 2), new Vector2(0, 0))));
 	}
 

@@ -276,7 +276,7 @@ namespace UnityEngine {
 	public class HideInInspector : Attribute {}
 
 	// A real GET through HttpClient, which follows the http_proxy setting.
-	public class WWW {
+	public class WWW : IDisposable {
 		Task task;
 
 		public WWW(string url) {
@@ -289,5 +289,6 @@ namespace UnityEngine {
 
 		public bool isDone { get { return task.IsCompleted; } }
 		public string error { get { return task.IsFaulted ? task.Exception.InnerException.Message : null; } }
+		public void Dispose() { task.Dispose(); }
 	}
 }

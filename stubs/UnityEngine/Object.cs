@@ -163,6 +163,10 @@ namespace UnityEngine {
 			return c;
 		}
 
+		public void StopCoroutine(Coroutine routine) {
+			routine.done = true;
+		}
+
 		public void StopAllCoroutines() {
 			routines.ForEach(c => c.done = true);
 			routines.Clear();
