@@ -94,7 +94,7 @@ public class Manager : MonoBehaviour {
 		moveSpeedKeyTopOrig = moveSpeedKeyTop;
 		InitKeyboard();
 	}
-	int allKeysCount;
+	int keysTopSpawned;
 
 	// Update is called once per frame
 	void Update () {
@@ -212,7 +212,7 @@ public class Manager : MonoBehaviour {
 	/// within its own 1/lm share of the viewport width.
 	/// </summary>
 	void AddKeyTop(int lm, int pos) {
-		allKeysCount++;
+		keysTopSpawned++;
 		var d = goStackTop.Get();
 		var rndP = Camera.main.ViewportToWorldPoint(new Vector3(Random.Range((float)pos / (float)lm, (float)(pos + 1) / (float)lm), 1,0));
         // Pulls the spawn point one symbol width toward the centre so it stays on screen.
@@ -237,7 +237,7 @@ public class Manager : MonoBehaviour {
 			maxKeyNumber = 10;
 		}
 		int n = Random.Range(0, maxKeyNumber);
-		bool doKill = false;
+		bool isSecretKey = false;
 
 		// Past score 45, every 4th spawned symbol (every 3rd past 200) is a letter from the
 		// keyboard, dropped straight above its key and drawn white.
@@ -246,8 +246,8 @@ public class Manager : MonoBehaviour {
 			if(score > 200) {
 				maxSecretKey = 3;
 			}
-			if(allKeysCount % maxSecretKey == 0) {
-				doKill = true;
+			if(keysTopSpawned % maxSecretKey == 0) {
+				isSecretKey = true;
 				int kNumber = Random.Range(0, allKeys.Count);
 				d.GetComponent<TextMesh>().text = allKeys[kNumber].key.GetComponentInChildren<Text>().text;
 				d.transform.position = new Vector3(allKeys[kNumber].key.transform.position.x, rndP.y, rndP.z);
@@ -259,11 +259,11 @@ public class Manager : MonoBehaviour {
 		// Past score 50, every 20th spawn is prize 1 or 2 and every 125th not divisible by 20 is
 		// prize 0.
 		if(score > 50) {
-			if(allKeysCount % 20 == 0) {
+			if(keysTopSpawned % 20 == 0) {
 				isPrize = true;
 				n = Random.Range(1, 3);
 			} else {
-				if(allKeysCount % 125 == 0) {
+				if(keysTopSpawned % 125 == 0) {
 					isPrize = true;
 					n = 0;
 				}
@@ -272,7 +272,7 @@ public class Manager : MonoBehaviour {
 
 		// Letter symbols keep the position set above; only digits and prizes use the random slot
 		// position.
-		if(!doKill) {
+		if(!isSecretKey) {
 			if(!isPrize) {
 				d.GetComponent<TextMesh>().text = n.ToString();
 				d.GetComponent<TextMesh>().color = d.GetComponent<KeyController>().activeColor;
@@ -491,7 +491,7 @@ public class Manager : MonoBehaviour {
 				score = 0;
 				timer = 0;
 				currentLife = 5;
-				allKeysCount = 0;
+				keysTopSpawned = 0;
 				CheckLife();
 			moveSpeedKeyTop = moveSpeedKeyTopOrig;
 			timeText.text = "00:00";
