@@ -154,7 +154,7 @@ public class Manager : MonoBehaviour {
 	void InitKeyboard() {
 		// Key width fills the keyboard width after spacing, using line2 as the reference row; e.g.
 		// width 1000, 10 keys, spacing 4 gives (1000 - 40) / 10 = 96.
-		sizeKeyX = (keyboard.GetComponent<RectTransform>().rect.width - LanguageController.GetString("line2").Length * (SFun.getChildGameObject(keyboard, "line2").GetComponent<HorizontalLayoutGroup>().spacing)) / LanguageController.GetString("line2").Length;
+		sizeKeyX = (keyboard.GetComponent<RectTransform>().rect.width - LanguageController.GetString("line2").Length * SFun.getChildGameObject(keyboard, "line2").GetComponent<HorizontalLayoutGroup>().spacing) / LanguageController.GetString("line2").Length;
 		sizeKeyY = sizeKeyX * 1.33f;
 
 		// Four rows come from the localized strings line1 to line4, one button per character.
@@ -167,12 +167,11 @@ public class Manager : MonoBehaviour {
 				var k = GameObject.Instantiate(keyButton, p, keyButton.transform.rotation) as GameObject;
 				k.transform.SetParent(goLine.transform);
 				k.transform.localScale = new Vector3(1.0f, 1.0f, 1.0f);
-				var l = (line[j]).ToString();
+				var l = line[j].ToString();
 				k.GetComponentInChildren<Text>().text = l;
-				var c = allKeys.Count;
 				// Names are numbered by position in allKeys, which CheckTouch relies on to index
 				// back into allKeys.
-				k.name = "keybutton" + c;
+				k.name = "keybutton" + allKeys.Count;
 				k.GetComponent<LayoutElement>().preferredWidth = sizeKeyX;
 				k.GetComponent<BoxCollider2D>().size = new Vector2(sizeKeyX, sizeKeyY);
 				KeyBoardKey kb = new KeyBoardKey();
@@ -214,7 +213,7 @@ public class Manager : MonoBehaviour {
 	void AddKeyTop(int lm, int pos) {
 		keysTopSpawned++;
 		var d = goStackTop.Get();
-		var rndP = Camera.main.ViewportToWorldPoint(new Vector3(Random.Range((float)pos / (float)lm, (float)(pos + 1) / (float)lm), 1,0));
+		var rndP = Camera.main.ViewportToWorldPoint(new Vector3(Random.Range((float)pos / lm, (float)(pos + 1) / lm), 1,0));
         // Pulls the spawn point one symbol width toward the centre so it stays on screen.
         if (rndP.x < 0)
 		{
@@ -348,7 +347,7 @@ public class Manager : MonoBehaviour {
 					StopAllCoroutines();
 					for(int i = 0;i< keysTop.Count;i++) {
 						if(keysTop[i] != null && keysTop[i].activeSelf) {
-							keysTop[i].transform.position = new Vector3(keysTop[i].transform.position.x, keysTop[i].transform.position.y + (Camera.main.ViewportToWorldPoint(new Vector3(0,1,0))).y * 0.3f, keysTop[i].transform.position.z);
+							keysTop[i].transform.position = new Vector3(keysTop[i].transform.position.x, keysTop[i].transform.position.y + Camera.main.ViewportToWorldPoint(new Vector3(0,1,0)).y * 0.3f, keysTop[i].transform.position.z);
 						}
 					}
 					StartCoroutine(AddK(timeToAdd * 2));
@@ -421,7 +420,7 @@ public class Manager : MonoBehaviour {
 				// The target line is raised 1.5 key rows above the keyboard centre and lowered by
 				// half the symbol height.
 				posY.y +=  (sizeKeyY +  keyboard.GetComponent<VerticalLayoutGroup>().spacing) * 1.5f;
-				p.y -= ((Camera.main.ScreenToWorldPoint(posY)).y + (keysTop[i].GetComponent<MeshRenderer>().bounds.size.y / 2));
+				p.y -= (Camera.main.ScreenToWorldPoint(posY).y + (keysTop[i].GetComponent<MeshRenderer>().bounds.size.y / 2));
 
 				int numSpeed = 1;
 				// A symbol present in line1 falls slower by its digit value, e.g. "4" falls at a
@@ -470,10 +469,10 @@ public class Manager : MonoBehaviour {
 	/// </summary>
 	void CheckLife() {
 		for(int i = 1; i <= 5; i++) {
-			SFun.getChildGameObject(MainController.GetInstance().gameMenu, "life" + (i)).SetActive(false);
+			SFun.getChildGameObject(MainController.GetInstance().gameMenu, "life" + i).SetActive(false);
 		}
 		for(int i = 1; i <= currentLife; i++) {
-			SFun.getChildGameObject(MainController.GetInstance().gameMenu, "life" + (i)).SetActive(true);
+			SFun.getChildGameObject(MainController.GetInstance().gameMenu, "life" + i).SetActive(true);
 		}
 	}
 

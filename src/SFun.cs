@@ -46,8 +46,7 @@ public static bool checkRenvanexAdShow() {
 		if(PlayerPrefs.GetString("wazzad_showtime").Equals(string.Empty)) {
 			return true;
 		}
-		long temp = Convert.ToInt64(PlayerPrefs.GetString("wazzad_showtime"));
-		DateTime result = DateTime.FromBinary(temp);
+		DateTime result = DateTime.FromBinary(Convert.ToInt64(PlayerPrefs.GetString("wazzad_showtime")));
 		long spentMin = (long)now.Subtract(result).TotalMinutes;
 		if(spentMin > 5) {
 			return true;
